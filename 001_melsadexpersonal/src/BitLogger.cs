@@ -31,11 +31,10 @@ namespace melsadex.personal
             [Description("ERROR")]
             LOG_ERROR = 1,
             /// <summary>
-            /// Shares value 1 with LOG_ERROR, so the two levels cannot be told apart by value or by
-            /// filtering.
+            /// The most severe level, so a critical entry is written at every level.
             /// </summary>
             [Description("CRITICAL")]
-            LOG_CRITICAL = 1
+            LOG_CRITICAL = 0
         };
         #endregion
 
@@ -71,7 +70,7 @@ namespace melsadex.personal
         public static LogLevels GetLogLevels(string p)
         {
             if (p.ToUpper() == "LOG_CRITICAL")
-                return LogLevels.LOG_ERROR;
+                return LogLevels.LOG_CRITICAL;
             if (p.ToUpper() == "LOG_ERROR")
                 return LogLevels.LOG_ERROR;
             if (p.ToUpper() == "LOG_WARNING")
@@ -114,7 +113,7 @@ namespace melsadex.personal
                 string logTime = t.ToShortDateString() + " " + t.ToShortTimeString();
                 string logMessage = string.Format("[{2}] [{0}]: {1}", GetDescription(LogLevels.LOG_ERROR), message, logTime);
                 StreamWriter sw = new StreamWriter(logLocation, true);
-                sw.WriteLine(message);
+                sw.WriteLine(logMessage);
                 sw.Close();
             }
             catch(Exception) {
