@@ -83,9 +83,15 @@ namespace melsadex.personal
 
         private void tmr_packets_Tick(object sender, EventArgs e)
         {
+            // Taken out under the lock, listed after it, so the receives never wait on the list.
+            Packet[] packets;
             lock (_received)
-                while (_received.Count > 0)
-                    AddPacket(_received.Dequeue());
+            {
+                packets = _received.ToArray();
+                _received.Clear();
+            }
+            foreach (Packet packet in packets)
+                AddPacket(packet);
         }
 
         private void AddPacket(Packet packet)
