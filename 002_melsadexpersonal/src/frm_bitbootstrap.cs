@@ -90,8 +90,14 @@ namespace melsadex.personal
                 packets = _received.ToArray();
                 _received.Clear();
             }
+            // Each listing lays out the whole list again, so a tick lists its rows in one
+            // update, and none when there is nothing new.
+            if (packets.Length == 0)
+                return;
+            lvw_packets.BeginUpdate();
             foreach (Packet packet in packets)
                 AddPacket(packet);
+            lvw_packets.EndUpdate();
         }
 
         private void AddPacket(Packet packet)
