@@ -184,11 +184,11 @@ namespace melsadex.personal
             16-19               Destination address(32) - The IP address of the final destination of the packet.*
             */
            
-            m_Version = ((int)((raw[0] & 0xF0) >> 4));
+            m_Version = (raw[0] & 0xF0) >> 4;
             
             // IHL counts 32-bit words: 0x45 gives version 4 and 5 * 4 = 20 header bytes. The
             // largest IHL, 15, gives 60.
-            m_HeaderLength = (int)((raw[0] & 0x0F) * 4);
+            m_HeaderLength = (raw[0] & 0x0F) * 4;
             if ((raw[0] & 0x0F) < 5)
                 throw new ArgumentException();
 
@@ -210,7 +210,7 @@ namespace melsadex.personal
 
             m_Identification = raw[4] * 256 + raw[5];
 
-            m_TimeToLive = (int)raw[8];
+            m_TimeToLive = raw[8];
 
             // Protocol numbers not listed in the enum are reported as Other.
             if (Enum.IsDefined(typeof(Protocol), (int)raw[9]))
@@ -219,7 +219,7 @@ namespace melsadex.personal
             }
             else
             {
-                m_Protocol = (Protocol)Protocol.Other;
+                m_Protocol = Protocol.Other;
 
             }
 
@@ -230,15 +230,15 @@ namespace melsadex.personal
 
             // BitConverter reads in host byte order and IPAddress takes the value in network order
             // as held in memory, so on a little-endian host the four bytes keep their wire order.
-            m_SourceAddress = new IPAddress((UInt32)BitConverter.ToUInt32(raw, 12));
-            m_DestinationAddress = new IPAddress((UInt32)BitConverter.ToUInt32(raw, 16));
+            m_SourceAddress = new IPAddress(BitConverter.ToUInt32(raw, 12));
+            m_DestinationAddress = new IPAddress(BitConverter.ToUInt32(raw, 16));
 
             // The first four bytes after the IP header are the source and destination ports for
             // both TCP and UDP, each big-endian. The length test skips payloads too short to hold
             // them.
             if( ((m_Protocol == Protocol.Tcp) || (m_Protocol==Protocol.Udp)) && raw.Length >= m_HeaderLength + 4){
-                m_SourcePort = (int)raw[m_HeaderLength] * 256 + (int)raw[m_HeaderLength + 1];
-                m_DestinationPort = (int)raw[m_HeaderLength + 2] * 256 + (int)raw[m_HeaderLength + 3];
+                m_SourcePort = raw[m_HeaderLength] * 256 + raw[m_HeaderLength + 1];
+                m_DestinationPort = raw[m_HeaderLength + 2] * 256 + raw[m_HeaderLength + 3];
             }
             else{
                 // -1 marks "no port"; Source and Destination then omit the ":port" suffix.
@@ -258,7 +258,7 @@ namespace melsadex.personal
         /// <summary>Returns a representative string of this instance.</summary>
         public string ToString(bool raw)
         {
-            System.Text.StringBuilder builder = new System.Text.StringBuilder(Raw.Length);
+            StringBuilder builder = new StringBuilder(Raw.Length);
             if (raw)
             {
                 // Bytes above 31 are appended as the char with that code and control bytes as '.',

@@ -34,7 +34,7 @@ namespace melsadex.personal
                 // The name joins the file name, product version and product name, so a renamed
                 // copy or another version gets a different mutex and is not blocked. The "Global\"
                 // prefix spans all sessions on the machine.
-                mutex = new System.Threading.Mutex(true, "Global\\" + sExeName + "BitStrap" + Application.ProductVersion + Application.ProductName + "UNIVERSAL", out mutexCreated);
+                mutex = new Mutex(true, "Global\\" + sExeName + "BitStrap" + Application.ProductVersion + Application.ProductName + "UNIVERSAL", out mutexCreated);
 
                 // If the mutex was created, then no other thread has created it, therefore, 
                 // this is the first thread. if the mutex was already created, the
