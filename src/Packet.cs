@@ -96,10 +96,10 @@ namespace melsadex.personal
                 // Example: a total length of 60 with a 20-byte header gives the 40 bytes from
                 // offset 20. A new array is built on every access, and it is empty when the header
                 // fills the packet.
-                int totalLength = TotalLength - HeaderLength;
-                byte[] data = new byte[totalLength];
+                int dataLength = TotalLength - HeaderLength;
+                byte[] data = new byte[dataLength];
 
-                Array.Copy(Raw, HeaderLength, data, 0, totalLength);
+                Array.Copy(Raw, HeaderLength, data, 0, dataLength);
                 return data;
             }
         }
