@@ -67,21 +67,21 @@ namespace melsadex.personal
         /// Matching ignores case. An unknown name falls back to LOG_WARNING, and a null name
         /// throws.
         /// </summary>
-        public static LogLevels GetLogLevels(string p)
+        public static LogLevels GetLogLevels(string name)
         {
-            if (p.ToUpper() == "LOG_CRITICAL")
+            if (name.ToUpper() == "LOG_CRITICAL")
                 return LogLevels.LOG_CRITICAL;
-            if (p.ToUpper() == "LOG_ERROR")
+            if (name.ToUpper() == "LOG_ERROR")
                 return LogLevels.LOG_ERROR;
-            if (p.ToUpper() == "LOG_WARNING")
+            if (name.ToUpper() == "LOG_WARNING")
                 return LogLevels.LOG_WARNING;
-            if (p.ToUpper() == "LOG_INFO")
+            if (name.ToUpper() == "LOG_INFO")
                 return LogLevels.LOG_INFO;
-            if (p.ToUpper() == "LOG_PLUGIN")
+            if (name.ToUpper() == "LOG_PLUGIN")
                 return LogLevels.LOG_PLUGIN;
-            if (p.ToUpper() == "LOG_DEBUG")
+            if (name.ToUpper() == "LOG_DEBUG")
                 return LogLevels.LOG_DEBUG;
-            if (p.ToUpper() == "LOG_ALL")
+            if (name.ToUpper() == "LOG_ALL")
                 return LogLevels.LOG_ALL;
 
             return LogLevels.LOG_WARNING;
@@ -169,11 +169,10 @@ namespace melsadex.personal
                 if (level <= _logLevel)
                 {
                     DateTime t = DateTime.Now;
-                    string logLocation = _logFileName;
                     // Short date and time follow the current culture and stop at minutes.
                     string logTime = t.ToShortDateString() + " " + t.ToShortTimeString();
                     string message = string.Format("[{4}] [{0}]: {1}.{2}(): {3}", GetDescription(level), logClass, logMethod, logMessage, logTime);
-                    StreamWriter sw = new StreamWriter(logLocation, true);
+                    StreamWriter sw = new StreamWriter(_logFileName, true);
                     sw.WriteLine(message);
                     sw.Close();
                 }
